@@ -158,7 +158,7 @@ namespace Norremex
 
             if (dataType == DataType.Value)
             {
-                // The number of values restored follows the file length.
+                // A file whose value count is not ParamLength is refused whole.
                 Global.Informations.SetAllParamDataValue(Converter.ByteArrayToShortArray(data));
             }
             else

@@ -181,7 +181,7 @@ namespace Norremex.Jupiter.JM1.Pages
                 reader.Close();
                 stream.Close();
                 //Load param datas from receiveData
-                FileRecoveryState fileRecoveryState = Global.RecoverDatas(DataType.ParamData, receiveData);
+                FileRecoveryState fileRecoveryState = Global.RecoverDatas(DataType.Value, receiveData);
                 string msg, button;
                 // Format failure is tested as a flag, but UnSupportedVersion below must match
                 // exactly, so it is not caught when combined with other flags.
@@ -223,7 +223,7 @@ namespace Norremex.Jupiter.JM1.Pages
             }
             // The backup is taken before the dialog, so it holds whatever is in memory at this
             // point. Cancelling the dialog discards it.
-            byte[] saveDatas = Global.BackupDatas(DataType.ParamData);
+            byte[] saveDatas = Global.BackupDatas(DataType.Value);
             Microsoft.Win32.SaveFileDialog fileSaver = new Microsoft.Win32.SaveFileDialog()
             {
                 Filter = Global.xmlDocument.Document.SelectSingleNode("/Lang/More/File/ParamFilter").InnerText
