@@ -403,7 +403,7 @@ namespace Norremex
         public static void setParamCheckBox(System.Windows.Controls.Primitives.ToggleButton toggleButton)
         {
             Property paramP = Informations.GetParamDataProperty((Param)Enum.Parse(typeof(Param), toggleButton.Name));
-            setBinding(toggleButton, ToggleButton.IsCheckedProperty, paramP, "UIValue", BindingMode.TwoWay, new DirToBoolConverter());
+            setBinding(toggleButton, System.Windows.Controls.Primitives.ToggleButton.IsCheckedProperty, paramP, "UIValue", BindingMode.TwoWay, new DirToBoolConverter());
         }
 
         /// <summary>

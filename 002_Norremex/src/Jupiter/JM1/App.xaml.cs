@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Threading;
-using Myra.CheckConnect.Classes;
 
 namespace Norremex.Jupiter.JM1
 {

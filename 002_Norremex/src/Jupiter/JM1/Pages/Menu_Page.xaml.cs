@@ -1,11 +1,9 @@
-using Norremex.Jupiter.JM1.Device;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Media;
 using Norremex.Converters;
 using Norremex.Controls;
-using Myra.CheckConnect.Classes;
 
 
 namespace Norremex.Jupiter.JM1.Pages

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using Norremex.Communication;
-using Myra.CheckConnect.Classes;
 
 namespace Norremex.Jupiter.JM1.Pages
 {

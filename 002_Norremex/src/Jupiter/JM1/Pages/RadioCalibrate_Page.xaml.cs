@@ -35,14 +35,14 @@ namespace Norremex.Jupiter.JM1.Pages {
             RadioProperty prop = Global.Informations.GetRadioProperty(Radio.InRadioCalibration);
             // Each slider's selection range follows the controller's InRadioCalibration value,
             // compared with 1.
-            Global.setBinding(Aileron, Slider.IsSelectionRangeEnabledProperty, prop, "UIValue", BindingMode.OneWay, new EqualConverter(1, true, false));
-            Global.setBinding(Elevator, Slider.IsSelectionRangeEnabledProperty, prop, "UIValue", BindingMode.OneWay, new EqualConverter(1, true, false));
-            Global.setBinding(Throttle, Slider.IsSelectionRangeEnabledProperty, prop, "UIValue", BindingMode.OneWay, new EqualConverter(1, true, false));
-            Global.setBinding(Rudder, Slider.IsSelectionRangeEnabledProperty, prop, "UIValue", BindingMode.OneWay, new EqualConverter(1, true, false));
+            Global.setBinding(Aileron, System.Windows.Controls.Slider.IsSelectionRangeEnabledProperty, prop, "UIValue", BindingMode.OneWay, new EqualConverter(1, true, false));
+            Global.setBinding(Elevator, System.Windows.Controls.Slider.IsSelectionRangeEnabledProperty, prop, "UIValue", BindingMode.OneWay, new EqualConverter(1, true, false));
+            Global.setBinding(Throttle, System.Windows.Controls.Slider.IsSelectionRangeEnabledProperty, prop, "UIValue", BindingMode.OneWay, new EqualConverter(1, true, false));
+            Global.setBinding(Rudder, System.Windows.Controls.Slider.IsSelectionRangeEnabledProperty, prop, "UIValue", BindingMode.OneWay, new EqualConverter(1, true, false));
 
             // Start shows only at State 0 and Finish only at State 1, so State 3 hides both.
-            Global.setBinding(btnStart, Button.VisibilityProperty, this, "State", BindingMode.OneWay, new EqualConverter((byte)0));
-            Global.setBinding(btnFinish, Button.VisibilityProperty, this, "State", BindingMode.OneWay, new EqualConverter((byte)1));
+            Global.setBinding(btnStart, System.Windows.Controls.Button.VisibilityProperty, this, "State", BindingMode.OneWay, new EqualConverter((byte)0));
+            Global.setBinding(btnFinish, System.Windows.Controls.Button.VisibilityProperty, this, "State", BindingMode.OneWay, new EqualConverter((byte)1));
 
             // Finish is enabled only when the AND of all eight stick limits passes. Each limit is
             // compared with -15 or 15.

@@ -2,8 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
-using Myra.CheckConnect.Classes;
-using Norremex.Jupiter.JM1.Device;
 using Norremex.Jupiter.JM1.Struct;
 
 namespace Norremex.Jupiter.JM1.Pages
