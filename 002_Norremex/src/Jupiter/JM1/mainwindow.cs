@@ -54,6 +54,8 @@ namespace Norremex.Jupiter.JM1
             // content, so keep the order in step with the page numbers.
             content_page = new Page[] {
                 new Menu_Page(),
+                new Setup_Page(),
+                // Quick setup: the setup pages from their first page.
                 new Setup_Page()
             };
 

@@ -226,9 +226,9 @@ namespace Norremex.Jupiter.JM1.Pages
                 var val = (double)value;
 
                 if (val == 0)
-                    return 0;
+                    return 0d;
                 else
-                    return 1;
+                    return 1d;
             }
 
             public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
