@@ -21,8 +21,8 @@ namespace Norremex.Jupiter.JM1.Struct
         private byte[] serialNumber;
 
         /// <summary>
-        /// Chosen values, the plainest that the code allows: the USB ID is the common virtual COM
-        /// port of the board's STM32 family; radio readings and stick end points are -100 to 100
+        /// Chosen values, the plainest that the code allows: the USB ID is the common STM32 virtual
+        /// COM port's (VID 0483, PID 5740); radio readings and stick end points are -100 to 100
         /// with the elevator reversed, as the calibration limits expect; voltages are kept in
         /// hundredths of a volt; every other value is a whole number in its unit, with the
         /// defaults below.
