@@ -8,7 +8,7 @@ namespace Norremex.Tests
     public class InformationsTests
     {
         [Fact]
-        public void FullParameterSetIsTakenInParamOrderAndAShortOneIsRefused()
+        public void ParameterSetIsTakenInParamOrderAsFarAsItReaches()
         {
             Informations informations = new Informations();
             short[] values = new short[informations.ParamLength];
@@ -19,8 +19,9 @@ namespace Norremex.Tests
             Assert.Equal(values, informations.GetAllParamDataValue());
             Assert.Equal((short)((int)Param.HeightLimit + 10), informations.GetParamDataValue(Param.HeightLimit));
 
-            Assert.False(informations.SetAllParamDataValue(new short[values.Length - 1]));
-            Assert.Equal(values, informations.GetAllParamDataValue());
+            Assert.True(informations.SetAllParamDataValue(new short[] { 7, 8 }));
+            Assert.Equal(new short[] { 7, 8 }, informations.GetAllParamDataValue()[..2]);
+            Assert.Equal(values[2..], informations.GetAllParamDataValue()[2..]);
         }
 
         [Fact]

@@ -158,7 +158,7 @@ namespace Norremex
 
             if (dataType == DataType.Value)
             {
-                // A file whose value count is not ParamLength is refused whole.
+                // The number of values restored follows the file length.
                 Global.Informations.SetAllParamDataValue(Converter.ByteArrayToShortArray(data));
             }
             else

@@ -207,12 +207,10 @@ namespace Norremex.Jupiter.JM1.Struct
         }
 
         /// <summary>
-        /// Takes every parameter in Param order; a set of another length is refused whole.
+        /// Sets the parameters in Param order, as many as the array holds.
         /// </summary>
         public bool SetAllParamDataValue(short[] values)
         {
-            if (values.Length != paramDatas.Length)
-                return false;
             for (int i = 0; i < values.Length; i++)
                 paramDatas[i].Value = values[i];
             return true;
