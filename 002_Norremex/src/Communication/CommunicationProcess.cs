@@ -122,6 +122,7 @@ namespace Norremex.Communication
             if (rData.Length != 1)
             {
                 Log.ToConsole(LogMsgType.Error, "Return Data Length Failed : " + rData.Length + " ; at Norremex.Jupiter.JM1.CommunicationProcess.AskPacketSize");
+                return false;
             }
 
             if (rData[0] == 1)
@@ -144,9 +145,10 @@ namespace Norremex.Communication
             if (rData.Length != 2)
             {
                 Log.ToConsole(LogMsgType.Error, "Return Data Length Failed : " + rData.Length + " ; at Norremex.Jupiter.JM1.CommunicationProcess.AskPacketSize");
+                return -1;
             }
-            // The first two reply bytes are read as a signed 16-bit value. A return of -1 means no
-            // reply was received.
+            // The two reply bytes are read as a signed 16-bit value. A return of -1 means no reply
+            // of that length was received.
             return BitConverter.ToInt16(rData, 0);
         }
 
@@ -269,8 +271,8 @@ namespace Norremex.Communication
         #region [Write Data]
 
         /// <summary>
-        /// Shared write path used by the parameter updates. It returns true only when the first
-        /// reply byte is 1; any other value is logged as an error code.
+        /// Shared write path used by the parameter updates. It returns true only when the reply is
+        /// the one byte 1; any other value is logged as an error code.
         /// </summary>
         public bool Update(Command command, byte[] tData)
         {
@@ -283,6 +285,7 @@ namespace Norremex.Communication
             if (rData.Length != 1)
             {
                 Log.ToConsole(LogMsgType.Error, "Return Data Length Failed : " + rData.Length + " ; at Norremex.CommunicationProcess.Update , Command : " + command);
+                return false;
             }
 
             if (rData[0] == 1)
