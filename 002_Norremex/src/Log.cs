@@ -52,12 +52,13 @@ namespace Norremex
             // LogState affects console output only; Write still appends to the file.
             if (LogState) 
             {
+                ConsoleColor color = Console.ForegroundColor;
                 Console.ForegroundColor = LogConsoleColor[(int)msgtype];
                 if (newLine)
                     Console.Write("\r\n" + msg);
                 else
                     Console.Write(msg);
-                Console.ForegroundColor = ConsoleColor.Black;
+                Console.ForegroundColor = color;
             }
         }
 
