@@ -101,6 +101,10 @@ namespace Norremex.Jupiter.JM1.Pages
             {
                 return;
             }
+            if (Global.commProcess == null || !Global.Config.OnConnected)
+            {
+                return;
+            }
             Global.commProcess.SendGyroCalibrate(Communication.Calibrate.Start);
 
         }
@@ -121,7 +125,8 @@ namespace Norremex.Jupiter.JM1.Pages
             }
             string msg = "";
             string button = "";
-            if(Global.commProcess.SetPassword(intPassword) == true)
+            // With no communication process the failure message is shown.
+            if(Global.commProcess != null && Global.commProcess.SetPassword(intPassword) == true)
             {
                 msg = Global.xmlDocument.Document.SelectSingleNode("/Lang/More/ResetBTPW/Successed/Message").InnerText;
                 button = Global.xmlDocument.Document.SelectSingleNode("/Lang/More/ResetBTPW/Successed/Button").InnerText;

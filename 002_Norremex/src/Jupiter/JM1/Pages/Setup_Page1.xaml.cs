@@ -175,12 +175,16 @@ namespace Norremex.Jupiter.JM1.Pages
             // to the device.
             Global.Informations.SetParamDataValue(Param.ElevatorDir, -1);
             Global.Informations.SetParamDataValue(Param.FlightModeDir, -1);
-            bool result = true;
-
-            // &= does not short-circuit, so both calls always run. The result stays true only if
-            // both return true.
-            result &= Global.commProcess.UpdateAllParamData();
-            result &= Global.commProcess.AskAllParamData();
+            // With no communication process the result stays false and the failure message is
+            // shown, while the local values stay set.
+            bool result = Global.commProcess != null;
+            if (result)
+            {
+                // &= does not short-circuit, so both calls always run. The result stays true only
+                // if both return true.
+                result &= Global.commProcess.UpdateAllParamData();
+                result &= Global.commProcess.AskAllParamData();
+            }
             
             if (result)
             {

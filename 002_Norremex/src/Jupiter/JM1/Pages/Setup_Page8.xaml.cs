@@ -163,6 +163,9 @@ namespace Norremex.Jupiter.JM1.Pages
             if (result == MessageBoxResult.No)
                 return;
 
+            if (Global.commProcess == null || Global.Config.OnConnected == false)
+                return;
+
             Global.commProcess.SendMotorTest(Communication.MotorTest.Start, motor);
         }
 
