@@ -40,10 +40,10 @@ namespace Norremex.Converters
                 return "NULL";
             }
 
-            // Skips past the selector itself. A selector pointing past the last value yields an
-            // empty string instead of throwing.
+            // Skips past the selector itself. A negative selector, such as -1 for no selection, or
+            // one pointing past the last value yields an empty string instead of throwing.
             index += 1;
-            if (index < values.Length)
+            if (index > 0 && index < values.Length)
             {
                 return values[index];
             }
