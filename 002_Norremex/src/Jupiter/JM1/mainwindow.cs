@@ -238,7 +238,9 @@ namespace Norremex.Jupiter.JM1
                     if (!state_boot.HasValue) return false;
                     if (state_boot == true && state_boot != null)
                         return false;
-                    return true;
+                    // A refused reset leaves the board in its bootloader, so the search goes on
+                    // and asks it again.
+                    return false;
                 case BootState.Application:
                     bool? state_ver = checkFWVersion();
                     if (!state_ver.HasValue) return false;
