@@ -76,8 +76,13 @@ namespace Norremex.Communication
                             }
                         }
                     }
+                    port.Dispose();
                 }
             }
+            // The searcher, its collection and their objects hold WMI handles, released here
+            // rather than by the finalizer.
+            if (comPorts != null) comPorts.Dispose();
+            comScan.Dispose();
             return returnValue.ToArray();
         }
 
@@ -255,6 +260,9 @@ namespace Norremex.Communication
             {
                 try
                 {
+                    // Bytes left from an earlier late or partial reply are dropped, so they are not
+                    // parsed as the reply to this attempt.
+                    Comport.DiscardInBuffer();
                     SendPacket sendPacket = new SendPacket(command, tData, offset, count);
                     Log.ToConsole(LogMsgType.Outgoing, "傳送 " + command + " >> " + sendPacket);
                     SendThroughSerialPort(sendPacket);

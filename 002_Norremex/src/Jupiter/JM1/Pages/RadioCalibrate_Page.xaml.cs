@@ -125,10 +125,11 @@ namespace Norremex.Jupiter.JM1.Pages {
 
         private void btnFinishCalibrate_Click(object sender, RoutedEventArgs e) {
             if (Global.commProcess == null || !Global.Config.OnConnected) return;
-            // On a failed send the error is shown, but State still becomes 3 and the frame still
-            // closes.
+            // On a failed send the error is shown, and State stays 1, so Finish can be pressed
+            // again.
             if (!Global.commProcess.SendRadioCalibrate(Calibrate.Finish)) {
                 MessageBox.Show("Error!! Please Try Again", "", MessageBoxButton.OK, MessageBoxImage.Asterisk);
+                return;
             }
             State = 3;
 

@@ -182,7 +182,17 @@ namespace Norremex.Jupiter.JM1.Pages
             if ((double)obj.SelectedValue != Global.Informations.GetParamDataProperty(param).UIValue)
                 return;
             Log.ToConsole(LogMsgType.Outgoing, "ComboBox_SelectionChanged " + obj.Name + " : " + obj.SelectedValue);
-            Global.commProcess.UpdateParamData(param);
+
+            // As in the list handler, a failed update requests all parameter data again before
+            // the error message is shown.
+            if (Global.commProcess.UpdateParamData(param) == false)
+            {
+                Global.commProcess.AskAllParamData();
+                Additional_Page.ShowMessage(
+                    Global.xmlDocument.Document.SelectSingleNode("/Lang/UpdateDataError/Title").InnerText,
+                    Global.xmlDocument.Document.SelectSingleNode("/Lang/UpdateDataError/Code2").InnerText,
+                    "OK");
+            }
         }
 
         private void lstUseNorremexESC_SelectionChanged(object sender, SelectionChangedEventArgs e)
