@@ -26,6 +26,7 @@ namespace Norremex.Tests
         private readonly int master, slave;
         private readonly SerialPort port;
         private readonly CommunicationProcess process;
+        private int linkFailures;
 
         public CommunicationProcessTests()
         {
@@ -36,12 +37,14 @@ namespace Norremex.Tests
             // only, so the port is handed in as the constructor would have kept it.
             Communicator comm = (Communicator)RuntimeHelpers.GetUninitializedObject(typeof(Communicator));
             typeof(Communicator).GetField("Comport", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(comm, port);
-            comm.commDelegateObj = () => { };
+            comm.commDelegateObj = () => linkFailures++;
             process = new CommunicationProcess(comm);
         }
 
         public void Dispose()
         {
+            // Every reply reached the app: no exchange timed out into a link failure.
+            Assert.Equal(0, linkFailures);
             port.Close();
             close(slave);
             close(master);
