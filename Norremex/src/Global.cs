@@ -346,9 +346,8 @@ namespace Norremex
 
         public static void setRadioFlagLabelVisibility(FlagLabel flagLabel, Param param, double value)
         {
-            Param radioChannel = param;
-            Property dirP = Informations.GetParamDataProperty(radioChannel);
-            setBinding(flagLabel, UIElement.VisibilityProperty, dirP, "UIValue", BindingMode.OneWay, new EqualConverter(value, Visibility.Visible, Visibility.Collapsed));
+            Property paramP = Informations.GetParamDataProperty(param);
+            setBinding(flagLabel, UIElement.VisibilityProperty, paramP, "UIValue", BindingMode.OneWay, new EqualConverter(value, Visibility.Visible, Visibility.Collapsed));
         }
 
         public static void setRadioFlagLabel(Norremex.Controls.FlagLabel flagLabel, Param p)

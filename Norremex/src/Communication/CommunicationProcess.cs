@@ -319,8 +319,7 @@ namespace Norremex.Communication
         {
             // Sends every parameter in one UpdateParameters command, serialized from
             // Global.Informations.
-            short[] tdata = Global.Informations.GetAllParamDataValue();
-            byte[] tData = Converter.ShortArrayToByteArray(tdata);
+            byte[] tData = Converter.ShortArrayToByteArray(Global.Informations.GetAllParamDataValue());
             return Update(Command.UpdateParameters, tData);
         }
 

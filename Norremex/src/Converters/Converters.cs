@@ -18,7 +18,7 @@ namespace Norremex.Converters
             // to the error branch.
             if (values[0] is bool)
             {
-                index = (bool)values[0] == true ? 1 : 0;
+                index = (bool)values[0] ? 1 : 0;
             }
             else if (values[0] is int)
             {
@@ -116,17 +116,7 @@ namespace Norremex.Converters
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            int index;
-            if (value != null)
-            {
-                index = 0;
-            }
-            else
-            {
-                index = 1;
-            }
-
-            return index == 0 ? false : true;
+            return value == null;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

@@ -24,7 +24,7 @@ namespace Norremex.Jupiter.JM1
                 // Exception objects that are not Exception are dropped without a log entry.
                 if (e.ExceptionObject is Exception)
                 {
-                    Log.ToConsole(LogMsgType.Error, "CurrentDomain_UnhandledException : " + (Exception)e.ExceptionObject);
+                    Log.ToConsole(LogMsgType.Error, "CurrentDomain_UnhandledException : " + e.ExceptionObject);
                 }
             }
             catch (Exception ex)

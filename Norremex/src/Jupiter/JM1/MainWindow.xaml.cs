@@ -132,7 +132,7 @@ namespace Norremex.Jupiter.JM1
             if (ConnState)
             {
                 Log.ToConsole(LogMsgType.Incoming, "搜尋到裝置並連接成功");
-                if (InformationVerify() == true)
+                if (InformationVerify())
                 {
                     SearchDeviceTimer.Stop();
                 }
@@ -236,7 +236,7 @@ namespace Norremex.Jupiter.JM1
                     bool? state_boot = Global.commProcess.SendReset(BootState.Application);
                     // A null result means the device gave no answer.
                     if (!state_boot.HasValue) return false;
-                    if (state_boot == true && state_boot != null)
+                    if (state_boot == true)
                         return false;
                     // A refused reset leaves the board in its bootloader, so the search goes on
                     // and asks it again.
@@ -244,14 +244,14 @@ namespace Norremex.Jupiter.JM1
                 case BootState.Application:
                     bool? state_ver = checkFWVersion();
                     if (!state_ver.HasValue) return false;
-                    if (state_ver == false && state_ver != null)
+                    if (state_ver == false)
                         return false;
 
                     bool? err = Global.commProcess.AskParameterError();
                     // After a parameter error the connection still counts as made and the search
                     // stops. Parameters are not read and polling is not started. The error page
                     // receives loseConnected as its callback.
-                    if (err == true && err != null)
+                    if (err == true)
                     {
                         Additional_Page.ShowParameterError(loseConnected);
                         Global.Config.OnConnected = true;

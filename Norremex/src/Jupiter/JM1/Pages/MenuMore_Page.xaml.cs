@@ -179,7 +179,7 @@ namespace Norremex.Jupiter.JM1.Pages
             if (fileSelector.ShowDialog() == true)
             {
                 //Read all bytes from binary
-                string path = (string)fileSelector.FileName;
+                string path = fileSelector.FileName;
                 System.IO.FileStream stream = System.IO.File.OpenRead(path);
                 System.IO.BinaryReader reader = new System.IO.BinaryReader(stream);
                 byte[] receiveData = reader.ReadBytes((int)stream.Length);
@@ -235,7 +235,7 @@ namespace Norremex.Jupiter.JM1.Pages
             };
             if (fileSaver.ShowDialog() == true)
             {
-                string path = (string)fileSaver.FileName;
+                string path = fileSaver.FileName;
                 // File.Create overwrites an existing file at this path.
                 System.IO.FileStream stream = System.IO.File.Create(path);
                 System.IO.BinaryWriter writer = new System.IO.BinaryWriter(stream);

@@ -139,10 +139,9 @@ namespace Norremex.Jupiter.JM1.Pages
 
             // Send Custom Fail-Safe Values
             bool? r = Global.commProcess.sendCustomFailSafe();
-            
-            // Because == and && bind tighter than ??, this reduces to r ?? false. Only a true
-            // result counts as success, and null takes the failure path.
-            if (r ?? false == true && r != null)
+
+            // Only a true result counts as success, and null takes the failure path.
+            if (r == true)
             {
                 MyTitle = Global.xmlDocument.Document.SelectSingleNode("/Lang/Setup_1/Fail_Safe_Mode/CustomComplete/Title").InnerText;
                 MyMessage = Global.xmlDocument.Document.SelectSingleNode("/Lang/Setup_1/Fail_Safe_Mode/CustomComplete/Content").InnerText;

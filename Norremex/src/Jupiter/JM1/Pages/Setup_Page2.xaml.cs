@@ -87,7 +87,6 @@ namespace Norremex.Jupiter.JM1.Pages
         private void Channel_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             Norremex.Controls.ComboBox cb = (Norremex.Controls.ComboBox)sender;
-            Param index = (Param)Enum.Parse(typeof(Param), cb.Name);
 
             Global.setRadioSlider(sldChNumberB[cb], paramChNumberB[cb]);            
 
