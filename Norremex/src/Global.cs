@@ -47,8 +47,8 @@ namespace Norremex
             // must change together.
             tmp[tmp.Length - 1] = 0x46; //70 big-e f
 
-            SHA1 SHA1 = new SHA1CryptoServiceProvider();
-            byte[] shaData = SHA1.ComputeHash(tmp);
+            SHA1 sha1 = new SHA1CryptoServiceProvider();
+            byte[] shaData = sha1.ComputeHash(tmp);
 
             byte[] rtn = new byte[dataLen.Length + Data.Length + shaData.Length];
             // 4 equals dataLen.Length, since an int always converts to 4 bytes.
@@ -83,8 +83,8 @@ namespace Norremex
             Array.Copy(DecryptedData, 0, tmp, 0, DecryptedData.Length);
             tmp[tmp.Length - 1] = 0x46; //70 big-e f
 
-            SHA1 SHA1 = new SHA1CryptoServiceProvider();
-            byte[] comSha = SHA1.ComputeHash(tmp);
+            SHA1 sha1 = new SHA1CryptoServiceProvider();
+            byte[] comSha = sha1.ComputeHash(tmp);
 
             if (shaData.Length != comSha.Length)
                 return null;

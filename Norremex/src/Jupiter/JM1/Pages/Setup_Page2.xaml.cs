@@ -20,12 +20,12 @@ namespace Norremex.Jupiter.JM1.Pages
         /// Both maps must hold the same combo boxes, because the constructor and the handlers index
         /// one with the other's keys.
         /// </summary>
-        private Dictionary<Norremex.Controls.ComboBox, SliderShow> sldChNumberB;
-        private Dictionary<Norremex.Controls.ComboBox, Param> paramChNumberB;
+        private Dictionary<Norremex.Controls.ComboBox, SliderShow> channelSliders;
+        private Dictionary<Norremex.Controls.ComboBox, Param> channelParams;
         public Setup_Page2()
         {
             InitializeComponent();
-            sldChNumberB = new Dictionary<Norremex.Controls.ComboBox, SliderShow>
+            channelSliders = new Dictionary<Norremex.Controls.ComboBox, SliderShow>
             {
                 { FlightModeChannel, FlightMode }, { ReturnHomeChannel, ReturnHome },
                 { SmartModeChannel, SmartMode }, { LandingGearChannel, LandingGear },
@@ -34,7 +34,7 @@ namespace Norremex.Jupiter.JM1.Pages
                 { GimbalCH5Channel, GimbalCH5 }, { GimbalCH6Channel, GimbalCH6  },
                 { GimbalCH7Channel, GimbalCH7 }, { GimbalCH8Channel, GimbalCH8  }
             };
-            paramChNumberB = new Dictionary<Norremex.Controls.ComboBox, Param>
+            channelParams = new Dictionary<Norremex.Controls.ComboBox, Param>
             {
                 { FlightModeChannel, Param.FlightModeChannel }, { ReturnHomeChannel, Param.ReturnHomeChannel },
                 { SmartModeChannel, Param.SmartModeChannel }, { LandingGearChannel, Param.LandingGearChannel },
@@ -59,11 +59,11 @@ namespace Norremex.Jupiter.JM1.Pages
             Global.setParamCheckBox(SmartModeDir);
             Global.setParamCheckBox(LandingGearDir);
 
-            foreach (Norremex.Controls.ComboBox cb in sldChNumberB.Keys)
+            foreach (Norremex.Controls.ComboBox cb in channelSliders.Keys)
                 Global.setParamComboBox(cb);
 
-            foreach (KeyValuePair<Norremex.Controls.ComboBox, SliderShow> kvp in sldChNumberB)
-                Global.setRadioSlider(kvp.Value, paramChNumberB[kvp.Key]);
+            foreach (KeyValuePair<Norremex.Controls.ComboBox, SliderShow> kvp in channelSliders)
+                Global.setRadioSlider(kvp.Value, channelParams[kvp.Key]);
 
             // The fail-safe text is visible only while the radio mode value equals 9.
             Global.setBinding(txtFailSafe, UIElement.VisibilityProperty, Global.Informations.GetRadioProperty(Radio.ModeInfo), "UIValue", BindingMode.OneWay, new Norremex.Converters.EqualConverter(9d, Visibility.Visible, Visibility.Collapsed));
@@ -88,7 +88,7 @@ namespace Norremex.Jupiter.JM1.Pages
         {
             Norremex.Controls.ComboBox cb = (Norremex.Controls.ComboBox)sender;
 
-            Global.setRadioSlider(sldChNumberB[cb], paramChNumberB[cb]);            
+            Global.setRadioSlider(channelSliders[cb], channelParams[cb]);            
 
             // While any two functions share a nonzero channel, nothing is sent to the controller;
             // the boxes only show their warning until the conflict is cleared.
@@ -96,7 +96,7 @@ namespace Norremex.Jupiter.JM1.Pages
                 return;
 
             if (Global.commProcess != null && Global.Config.OnConnected)
-                if (((double)cb.SelectedValue) == Global.Informations.GetParamDataProperty(paramChNumberB[cb]).UIValue)
+                if (((double)cb.SelectedValue) == Global.Informations.GetParamDataProperty(channelParams[cb]).UIValue)
                 {
                     // All parameters are pushed first and then read back, so the page reflects
                     // what the controller holds.
@@ -115,7 +115,7 @@ namespace Norremex.Jupiter.JM1.Pages
             bool repeated = false;
             Dictionary<double, List<Norremex.Controls.ComboBox>> dict = new Dictionary<double, List<Norremex.Controls.ComboBox>>();
 
-            foreach (KeyValuePair<Norremex.Controls.ComboBox, Param> kvp in paramChNumberB)
+            foreach (KeyValuePair<Norremex.Controls.ComboBox, Param> kvp in channelParams)
             {
                 double value = Global.Informations.GetParamDataProperty(kvp.Value).UIValue;
 
@@ -129,7 +129,7 @@ namespace Norremex.Jupiter.JM1.Pages
             {
                 // Channel 0 is never treated as a duplicate, so any number of functions may be set
                 // to 0 at once.
-                if (kvp.Key != 0 && RepeatedFiliter(kvp.Value))
+                if (kvp.Key != 0 && IsRepeated(kvp.Value))
                 {
                     repeated = true; foreach (Norremex.Controls.ComboBox cb in kvp.Value)
                         cb.OnWarning = true;
@@ -142,7 +142,7 @@ namespace Norremex.Jupiter.JM1.Pages
             return repeated;
         }
 
-        private bool RepeatedFiliter(List<Norremex.Controls.ComboBox> ComboBoxList)
+        private bool IsRepeated(List<Norremex.Controls.ComboBox> ComboBoxList)
         {
             // Each list holds at least one box, so a single entry means the channel is unique.
             if (ComboBoxList.Count == 1)
@@ -154,11 +154,11 @@ namespace Norremex.Jupiter.JM1.Pages
         private void Frequency_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             Norremex.Controls.ComboBox cb = (Norremex.Controls.ComboBox)sender;
-            Param index = (Param)Enum.Parse(typeof(Param), cb.Name);
+            Param param = (Param)Enum.Parse(typeof(Param), cb.Name);
 
             if (Global.commProcess != null && Global.Config.OnConnected)
-                if (((double)cb.SelectedValue) == Global.Informations.GetParamDataProperty(index).UIValue)
-                    Global.commProcess.UpdateParamData(index);
+                if (((double)cb.SelectedValue) == Global.Informations.GetParamDataProperty(param).UIValue)
+                    Global.commProcess.UpdateParamData(param);
         }
 
         private void Direction_Changed(object sender, RoutedEventArgs e)

@@ -97,7 +97,7 @@ namespace Norremex.Jupiter.JM1.Pages
         private void Slider_UserValueChanged(object sender, RoutedEventArgs e)
         {
             Slider slider = (Slider)sender;
-            Param SliderShowEnum = (Param)Enum.Parse(typeof(Param), slider.Name);
+            Param sliderEnum = (Param)Enum.Parse(typeof(Param), slider.Name);
 
             // Logged before the connection check, so changes made offline still show in the log.
             Log.ToConsole(LogMsgType.Outgoing, "Slider_UserValueChanged " + slider.Name + " : " + slider.Value);
@@ -107,7 +107,7 @@ namespace Norremex.Jupiter.JM1.Pages
                 return;
             }
 
-            Global.commProcess.UpdateParamData(SliderShowEnum);
+            Global.commProcess.UpdateParamData(sliderEnum);
         }
         #endregion
     }
