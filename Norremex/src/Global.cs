@@ -51,10 +51,9 @@ namespace Norremex
             byte[] shaData = sha1.ComputeHash(tmp);
 
             byte[] rtn = new byte[dataLen.Length + Data.Length + shaData.Length];
-            // 4 equals dataLen.Length, since an int always converts to 4 bytes.
-            Array.Copy(dataLen, 0, rtn, 0, 4);
-            Array.Copy(Data, 0, rtn, 4, Data.Length);
-            Array.Copy(shaData, 0, rtn, Data.Length + 4, shaData.Length);
+            Array.Copy(dataLen, 0, rtn, 0, dataLen.Length);
+            Array.Copy(Data, 0, rtn, dataLen.Length, Data.Length);
+            Array.Copy(shaData, 0, rtn, dataLen.Length + Data.Length, shaData.Length);
             return rtn;
         }
 
