@@ -121,7 +121,7 @@ namespace Norremex.Communication
 
             if (rData.Length != 1)
             {
-                Log.ToConsole(LogMsgType.Error, "Return Data Length Failed : " + rData.Length + " ; at Norremex.Jupiter.JM1.CommunicationProcess.AskPacketSize");
+                Log.ToConsole(LogMsgType.Error, "Return Data Length Failed : " + rData.Length + " ; at Norremex.Jupiter.JM1.CommunicationProcess.SetBinarySize");
                 return false;
             }
 
@@ -308,7 +308,7 @@ namespace Norremex.Communication
             short[] ParamData = Converter.ByteArrayToShortArray(rData);
             if (ParamData.Length != Global.Informations.ParamLength)
             {
-                Log.ToConsole(LogMsgType.Error, "Return Data Length Failed : " + rData.Length + " ; at Norremex.Jupiter.JM1.CommunicationProcess.AskParameters");
+                Log.ToConsole(LogMsgType.Error, "Return Data Length Failed : " + rData.Length + " ; at Norremex.Jupiter.JM1.CommunicationProcess.AskAllParamData");
                 return false;
             }
 
@@ -461,7 +461,7 @@ namespace Norremex.Communication
                 return true;
             }
 
-            Log.ToConsole(LogMsgType.Error, "Failed to SendVoltageCalibrate; at Norremex.Jupiter.JM1.CommunicationProcess.SendGyroCalibrate");
+            Log.ToConsole(LogMsgType.Error, "Failed to SendGyroCalibrate; at Norremex.Jupiter.JM1.CommunicationProcess.SendGyroCalibrate");
             return false;
         }
 

@@ -164,14 +164,14 @@ namespace Norremex.Jupiter.JM1.Pages
             // never reaches the model.
             Global.Informations.GetParamDataProperty(p).UIValue = (float)nb.Value;
             
-            Log.ToConsole(LogMsgType.Outgoing, "NumericBox_LostFocus " + nb.Name + " : " + nb.Value + " "
+            Log.ToConsole(LogMsgType.Outgoing, "NumericBox_ValueChanged " + nb.Name + " : " + nb.Value + " "
                 + Global.Informations.GetParamDataProperty(p).UIValue);
             Global.commProcess.UpdateParamData(p);
         }
 
         private void LoadFileButton_Click(object sender, RoutedEventArgs e)
         {
-            Log.ToConsole(LogMsgType.Normal, "btnParamLoad_Click");
+            Log.ToConsole(LogMsgType.Normal, "LoadFileButton_Click");
             Microsoft.Win32.OpenFileDialog fileSelector = new Microsoft.Win32.OpenFileDialog()
             {
                 Filter = Global.xmlDocument.Document.SelectSingleNode("/Lang/More/File/ParamFilter").InnerText
@@ -221,7 +221,7 @@ namespace Norremex.Jupiter.JM1.Pages
 
         private void SaveFileButton_Click(object sender, RoutedEventArgs e)
         {
-            Log.ToConsole(LogMsgType.Normal, "btnParamSave_Click");
+            Log.ToConsole(LogMsgType.Normal, "SaveFileButton_Click");
             if (Global.Config.OnConnected)
             {
                 Global.commProcess.AskAllParamData();

@@ -22,7 +22,7 @@ namespace Norremex.Jupiter.JM1.Pages
 
         private void Page_Loaded(object sender, RoutedEventArgs e)
         {
-            Log.ToConsole(LogMsgType.Incoming, "Message_Page Loaded");
+            Log.ToConsole(LogMsgType.Incoming, "ParameterError_Page Loaded");
             btnOK.Focus();
             Global.Config.AdditionalFrameVisibility = Visibility.Visible;
         }
