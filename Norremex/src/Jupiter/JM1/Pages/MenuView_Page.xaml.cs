@@ -58,7 +58,7 @@ namespace Norremex.Jupiter.JM1.Pages
             Global.setParamComboBox(BatteryCell);
             // One-way because Voltage shows the live battery reading; edits in the box are never
             // written back to the source.
-            Global.setBinding(Voltage, NumericBox.ValueProperty, Global.Informations.GetRadioProperty(Radio.BatteryVoltag), "UIValue", BindingMode.OneWay);
+            Global.setBinding(Voltage, NumericBox.ValueProperty, Global.Informations.GetRadioProperty(Radio.BatteryVoltage), "UIValue", BindingMode.OneWay);
 
             Global.setParamNumericBox(LPLevel1_Voltage);
             Global.setParamNumericBox(LPLevel2_Voltage);

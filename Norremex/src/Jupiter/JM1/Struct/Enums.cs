@@ -84,7 +84,7 @@ namespace Norremex.Jupiter.JM1.Struct
         Channel11,
         Channel12,
         ModeInfo,
-        BatteryVoltag,
+        BatteryVoltage,
         InGyroCalibration,
         InRadioCalibration,
         None

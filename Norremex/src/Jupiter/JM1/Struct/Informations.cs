@@ -110,7 +110,7 @@ namespace Norremex.Jupiter.JM1.Struct
             {
                 case Radio.Elevator: return new RadioProperty(-100, 100, 0, -1, 0);
                 case Radio.ModeInfo: return new RadioProperty(0, 9, 0, 1, 0);
-                case Radio.BatteryVoltag: return new RadioProperty(0, 5000, 0, 100, 0);
+                case Radio.BatteryVoltage: return new RadioProperty(0, 5000, 0, 100, 0);
                 case Radio.InGyroCalibration: return new RadioProperty(0, 4, 0, 1, 0);
                 case Radio.InRadioCalibration: return new RadioProperty(0, 1, 0, 1, 0);
                 default: return new RadioProperty(-100, 100, 0, 1, 0);
